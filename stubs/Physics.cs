@@ -130,11 +130,12 @@ namespace UnityEngine {
             contacts = touching;
 
             var overlapping = new HashSet<(Collider2D, Collider2D)>();
+            var boxes = colliders.ToDictionary(c => c, c => c.Box());
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++) {
                     Collider2D a = colliders[i], b = colliders[j];
                     Rigidbody2D ra = bodyOf[a], rb = bodyOf[b];
-                    if ((a.isTrigger || b.isTrigger) && (ra != null || rb != null) && ra != rb && Overlap(a.Box(), b.Box(), true))
+                    if ((a.isTrigger || b.isTrigger) && (ra != null || rb != null) && ra != rb && Overlap(boxes[a], boxes[b], true))
                         overlapping.Add((a, b));
                 }
             foreach (var (a, b) in overlapping) {
