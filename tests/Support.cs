@@ -1,0 +1,45 @@
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts the engine afresh with the example's scenes registered.</summary>
+public abstract class GameTest {
+    protected GameTest() {
+        Host.Reset();
+        Scenes.Register();
+    }
+
+    protected static void Load(string scene) {
+        SceneManager.LoadScene(scene);
+        Host.Frame();
+    }
+
+    /// <summary>Holds the input for that many frames.</summary>
+    protected static void Run(int frames, params string[] input) {
+        Host.Hold(input);
+        Host.Frame(frames);
+    }
+
+    protected static GameObject Find(string name) => GameObject.Find(name);
+    protected static scrPlayerMovement Player => GameObject.FindGameObjectWithTag("Player").GetComponent<scrPlayerMovement>();
+    protected static GameObject Cam => GameObject.FindGameObjectWithTag("MainCamera");
+
+    /// <summary>Moves the player, and the camera with it, as walking there would.</summary>
+    protected static void Teleport(float x, float y) {
+        Player.transform.position = new Vector3(x, y, 0);
+        Cam.transform.position = new Vector3(x + 1, Cam.transform.position.y, Cam.transform.position.z);
+    }
+
+    protected static T Get<T>(object target, string field) => (T)Field(target, field).GetValue(target);
+    protected static void Set(object target, string field, object value) => Field(target, field).SetValue(target, value);
+
+    static FieldInfo Field(object target, string name) {
+        for (var t = target.GetType(); t != null; t = t.BaseType) {
+            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return f;
+        }
+        throw new System.MissingFieldException(target.GetType().Name, name);
+    }
+}
