@@ -284,8 +284,8 @@ public static class Scenes
         Box(pl, 1, 2);
         pl.AddComponent<Animator>();
         Sprite(pl, 1, 2);
-        srcWeapon weapon = pl.AddComponent<srcWeapon>();
         scrPlayerMovement pm = pl.AddComponent<scrPlayerMovement>();
+        srcWeapon weapon = pl.AddComponent<srcWeapon>();
         pl.AddComponent<scrPlayerSound>().SoundClip = Clips("Hurt", "Fush", "Dead", "Throw");
         (pm.objLegs = Obj("Legs", 0, -.5f, pl)).AddComponent<Animator>();
         pm.groundPoints = new[] { Obj("GroundPointL", -.4f, -1, pl).transform, Obj("GroundPointR", .4f, -1, pl).transform };
