@@ -24,6 +24,8 @@ public class scrControl : MonoBehaviour {
             DontDestroyOnLoad(this.gameObject);
         }
         else {
+            // A reloaded stage hands its new player to the surviving controller.
+            Instance.Player = GameObject.FindGameObjectWithTag("Player").GetComponent<scrPlayerMovement>();
             Destroy(gameObject);
         }
     }

@@ -57,6 +57,8 @@ public class scrControlUI : MonoBehaviour {
     }
 
     void Update() {
+        // Follows the controller's player, which a reloaded stage replaces.
+        Player = scrControl.Player;
         // GoDialogue is raised every frame of a dialogue, and the HUD is hidden for its whole
         // length.
         if (Player.isDialog) {

@@ -146,6 +146,8 @@ public class scrEnemySoldier : scrEnemy
             canWalk = false;
             isShooting = false;
             isShooting2 = false;
+            // The stopped routine never reaches Wait, so the soldier may choose again once released.
+            isSelecting = true;
 
         }
 

@@ -19,6 +19,10 @@ public class ControlTests : GameTest {
         Host.Frame();
         Assert.Same(control, scrControl.Instance);
         Assert.Single(GameObject.FindGameObjectsWithTag("GameController"));
+        Assert.Same(Player, control.Player);
+        Player.health = 42;
+        Host.Frame();
+        Assert.Equal(42f, control.ControlUI.healthBar.value);
     }
 
     [Fact]
@@ -30,12 +34,13 @@ public class ControlTests : GameTest {
         Host.Frame();
         Assert.Same(control.Player, Player);
 
-        control.Player.isDead2 = true;
+        var dead = control.Player;
+        dead.isDead2 = true;
         Time.timeScale = 0.3f;
         control.ResetStage();
         Host.Frame();
         Assert.Equal(1f, Time.timeScale);
-        Assert.NotSame(control.Player, Player);
+        Assert.True(dead == null);
 
         control.StartCoroutine(control.SelectStage("Menu"));
         Host.Frame();

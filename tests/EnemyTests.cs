@@ -50,6 +50,11 @@ public class EnemyTests : GameTest {
         Assert.True(s.isShooting && !s.isShooting2);
         Run(4);
         Assert.True(s.isShooting2);
+        scrControl.Instance.ActivedEnemies(false);
+        Run(1);
+        scrControl.Instance.ActivedEnemies(true);
+        Run(1);
+        Assert.True(s.isShooting);
         s.gameObject.SendMessage("Shoot");
         Assert.Single(Tagged("GunshotEnemy"));
         Teleport(s.transform.position.x, 4);
