@@ -163,7 +163,6 @@ namespace UnityEngine {
         }
 
         public Vector3 right => rotation * Vector3.right;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
 
