@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -32,14 +31,6 @@ public abstract class GameTest {
         Cam.transform.position = new Vector3(x + 1, Cam.transform.position.y, Cam.transform.position.z);
     }
 
-    protected static T Get<T>(object target, string field) => (T)Field(target, field).GetValue(target);
-    protected static void Set(object target, string field, object value) => Field(target, field).SetValue(target, value);
-
-    static FieldInfo Field(object target, string name) {
-        for (var t = target.GetType(); t != null; t = t.BaseType) {
-            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f;
-        }
-        throw new System.MissingFieldException(target.GetType().Name, name);
-    }
+    protected static T Get<T>(object target, string field) => (T)Scenes.Field(target.GetType(), field).GetValue(target);
+    protected static void Set(object target, string field, object value) => Scenes.Field(target.GetType(), field).SetValue(target, value);
 }
