@@ -10,8 +10,7 @@ using UnityEngine.UI;
 /// Builds the two scenes in code, as the editor's scene files would: Menu (build index 0) and
 /// Level (1). Ground top is y 0, the camera sits at y 4 with orthographic size 6 (from CamZoom's
 /// z), so it sees y -2..10 and 10.7 either side. Walking right from x 0 the Level meets:
-/// SoundTrigger 5, Helmet 8, Lamp 12, Sandbags 16..18 (1 high), Soldier 20,
-/// Crates 21..22 (2 high), ItemGun 30, MusicZone 38, EnemyAir 50,
+/// SoundTrigger 5, Helmet 8, Lamp 12, Soldier 20, ItemGun 30, MusicZone 38, EnemyAir 50,
 /// SpawnOn 58, Dialog1 64 (story 2), StopCam 72, SpawnOff 80, Barrels 82..83 (1 high), Lemon 94,
 /// Platform 100 (y 2.5), the pit 110..114 with DeadZone, Dialog2 122 (story 3); walls at -12, 134.
 /// </summary>
@@ -334,10 +333,7 @@ public static class Scenes
         sound.AddComponent<scrTriggerSound>();
 
         Helmet(Obj("Helmet", 8, .3f));
-        // The soldier's bunker: nothing slows a body but walls, so these hold it in place.
-        Wall("Sandbags", 17, .5f, 2, 1, 8);
         Soldier(Obj("Soldier", 20, 1));
-        Wall("Crates", 21.5f, 1, 1, 2, 8);
 
         GameObject gun = Obj("ItemGun", 30, .5f);
         Box(gun, 1, 1, true);

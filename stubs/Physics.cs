@@ -1,7 +1,9 @@
 // Stand-in for Unity's 2D physics and camera view, written for the scripts in src/: bodies fall
 // and move, solid colliders are pushed out of static ones, colliders act as axis-aligned boxes,
 // trigger and collision messages are sent by name, and renderers are told when they enter or
-// leave the MainCamera's view.
+// leave the MainCamera's view. A body pushed up out of a static collider rests on it, and that
+// step friction 0.4 (Unity's default physics material) takes 0.4 x 9.81 x gravityScale x step
+// off its x speed, down to 0 and never past it.
 using System.Collections.Generic;
 using System.Linq;
 using Cinemachine;
@@ -103,6 +105,7 @@ namespace UnityEngine {
             var bodyOf = colliders.ToDictionary(c => c, c => c.Body);
             var solids = colliders.Where(c => !c.isTrigger && bodyOf[c] == null).ToList();
             var touching = new HashSet<(Collider2D, Collider2D)>();
+            var resting = new HashSet<Rigidbody2D>();
             foreach (var c in colliders.Where(c => !c.isTrigger && bodyOf[c] != null && bodyOf[c].IsAwake()))
                 foreach (var s in solids) {
                     var a = c.Box();
@@ -120,9 +123,14 @@ namespace UnityEngine {
                         float sign = a.min.y + a.max.y < b.min.y + b.max.y ? -1 : 1;
                         rb.transform.position += new Vector3(0, sign * dy);
                         if (rb.velocity.y * sign < 0) rb.velocity.y = 0;
+                        if (sign > 0) resting.Add(rb);
                     }
                     touching.Add((c, s));
                 }
+            foreach (var rb in resting) {
+                float friction = 0.4f * 9.81f * rb.gravityScale * Host.Step;
+                rb.velocity.x = System.Math.Sign(rb.velocity.x) * System.Math.Max(0, System.Math.Abs(rb.velocity.x) - friction);
+            }
             foreach (var (c, s) in touching.Where(p => !contacts.Contains(p)).ToList()) {
                 Host.Send(c.gameObject, "OnCollisionEnter2D", null);
                 Host.Send(s.gameObject, "OnCollisionEnter2D", null);

@@ -40,14 +40,18 @@ public class EnemyTests : GameTest {
         Run(30);
         Assert.Equal(new Vector3(20, 1, 0), s.transform.position);
         scrControl.Instance.ActivedEnemies(true);
-        Run(30);
+        Run(5);
         float v = Get<float>(s, "speed");
         Assert.InRange(v, 5f, 10f);
         Assert.Equal(-v, rb.velocity.x);
         Assert.True(s.transform.right.x < 0);
-        Teleport(15, 1);
+        for (int i = 0; i < 30 && !s.isShooting; i++) Run(1);
+        float x = s.transform.position.x;
+        Assert.InRange(x - Player.transform.position.x, 3.5f, 4f);
         Run(148);
         Assert.True(s.isShooting && !s.isShooting2);
+        Assert.InRange(s.transform.position.x, x - 3, x);
+        Assert.Equal(0f, rb.velocity.x);
         Run(4);
         Assert.True(s.isShooting2);
         scrControl.Instance.ActivedEnemies(false);
@@ -55,11 +59,15 @@ public class EnemyTests : GameTest {
         scrControl.Instance.ActivedEnemies(true);
         Run(1);
         Assert.True(s.isShooting);
-        s.gameObject.SendMessage("Shoot");
-        Assert.Single(Tagged("GunshotEnemy"));
         Teleport(s.transform.position.x, 4);
         Run(1);
         Assert.Equal(25f, rb.velocity.y);
+        Run(100);
+        Assert.Equal(Vector2.zero, rb.velocity);
+        Run(80);
+        Assert.Equal(v * System.Math.Sign(Player.transform.position.x - s.transform.position.x), rb.velocity.x);
+        s.gameObject.SendMessage("Shoot");
+        Assert.Single(Tagged("GunshotEnemy"));
 
         s.TakeDamage(1);
         Run(1);
@@ -151,7 +159,8 @@ public class EnemyTests : GameTest {
         Load("Level");
         var s = Find("Soldier");
         Teleport(15, 1);
-        Run(30);
+        Run(60);
+        Teleport(s.transform.position.x - 3, 1);
         s.SendMessage("Shoot");
         Run(1);
         var b = Assert.Single(Tagged("GunshotEnemy"));
@@ -161,11 +170,12 @@ public class EnemyTests : GameTest {
         Assert.Empty(Tagged("GunshotEnemy"));
 
         Run(150);
+        Teleport(s.transform.position.x - 5, 1);
         s.SendMessage("createhitbox");
         Run(1);
         Assert.Null(Find("EnemyHitbox(Clone)"));
         Assert.Equal(80f, Player.health);
-        Teleport(17, 2);
+        Teleport(s.transform.position.x - 1, 1);
         Run(1);
         s.SendMessage("createhitbox");
         Run(1);
@@ -180,7 +190,9 @@ public class EnemyTests : GameTest {
         Run(30);
         Run(1, "Fire2");
         Find("Soldier").SendMessage("Shoot");
-        Run(60);
+        Run(20);
+        Player.BeingTumble = false;
+        Run(40);
         Assert.Equal(100f, Player.health);
         var b = Assert.Single(Tagged("GunshotEnemy"));
         Assert.True(b.transform.position.x < Player.transform.position.x - 1);

@@ -14,9 +14,9 @@ public class PlayerTests : GameTest {
         var rb = p.rb2d;
         Assert.True(p.isGrounded);
         Run(1, "Horizontal=0.3");
-        Assert.Equal(6f, rb.velocity.x);
+        Assert.Equal(.12f, p.transform.position.x, 4);
         Run(1, "Horizontal=-0.2");
-        Assert.Equal(-6f, rb.velocity.x);
+        Assert.Equal(0f, p.transform.position.x, 4);
         Assert.False(p.facingRight);
         Assert.Equal(-1f, p.transform.right.x, 3);
         Run(1, "Jump");
@@ -41,10 +41,12 @@ public class PlayerTests : GameTest {
     [Fact]
     public void CrouchOnlyOnGroundAndItStopsHorizontalWrites() {
         var p = Level();
-        Run(1, "Vertical=-1");
-        Run(10, "Vertical=-1", "Horizontal=1");
+        Run(5, "Horizontal=1");
+        Run(1, "Vertical=-1", "Horizontal=1");
+        float x = p.transform.position.x;
+        Run(30, "Vertical=-1", "Horizontal=1");
         Assert.Equal(0f, p.rb2d.velocity.x);
-        Assert.Equal(0f, p.transform.position.x);
+        Assert.InRange(p.transform.position.x - x, .5f, 1.5f);
         Assert.True(Anim(p.objLegs.transform).GetBool("isKnee"));
         Tap("Jump");
         Run(3, "Vertical=-1");
@@ -173,8 +175,9 @@ public class PlayerTests : GameTest {
         Run(1, "Fire2");
         Assert.True(p.BeingTumble && p.isInvencible);
         Assert.True(Anim(p).GetBool("isTumble"));
+        float x = p.transform.position.x;
         Run(1, "Horizontal=1", "Fire1");
-        Assert.Equal(12f, p.rb2d.velocity.x);
+        Assert.Equal(.24f, p.transform.position.x - x, 4);
         Assert.False(p.Attack1 || s.isThrowed);
 
         p.BeingTumble = false;
@@ -245,7 +248,8 @@ public class PlayerTests : GameTest {
         Assert.Equal("Shot", se.clip.name);
         Assert.True(se.isPlaying);
         Run(1, "Horizontal=1");
-        Assert.Equal(36f, b.velocity.x);
+        Assert.Equal(30 + Player.rb2d.velocity.x, b.velocity.x);
+        Assert.True(b.velocity.x > 35);
         Run(10);
         Assert.Equal(0f, s.Health);
         Assert.True(b == null);
