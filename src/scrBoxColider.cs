@@ -30,7 +30,7 @@ public class scrBoxColider : MonoBehaviour
                     {
                         // A mid-air hit zeroes vertical speed and gives a small upward bounce,
                         // scaled by frame time.
-                        player.rb2d.velocity = Vector2.up * 0;
+                        player.rb2d.velocity = new Vector2(player.rb2d.velocity.x, 0);
                         player.rb2d.velocity += Vector2.up * (800 * Time.deltaTime);
                     }
                     Instantiate(PSSpark, this.transform.position, Quaternion.identity);

@@ -51,8 +51,12 @@ public class scrBullet : MonoBehaviour
     }
     private void OnDestroy() 
     {
-        // A spark spawns on every destruction, whether from a hit or from leaving the screen.
-        Instantiate(PSSpark, this.transform.position, Quaternion.identity);
+        // A spark spawns on every destruction, whether from a hit or from leaving the screen, but
+        // not while the scene closes.
+        if (gameObject.scene.isLoaded)
+        {
+            Instantiate(PSSpark, this.transform.position, Quaternion.identity);
+        }
     }
     
 }

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Single-frame melee hitbox; Update destroys it on its first frame, so only overlaps found at
-/// spawn can hurt.
+/// Melee hitbox that lasts until its first physics step: FixedUpdate destroys it after that step's
+/// trigger checks, so only overlaps found at spawn can hurt.
 /// </summary>
 public class scrEnemyBoxCol : MonoBehaviour
 {
@@ -23,7 +23,7 @@ public class scrEnemyBoxCol : MonoBehaviour
 
     }
 
-    void Update()
+    void FixedUpdate()
     {
         Destroy(gameObject);
     }

@@ -158,10 +158,9 @@ public class scrEnemySoldier : scrEnemy
 
     void Flip()
     {
-        // Operator precedence means isGrounded only guards the first case; the second case can
-        // flip in midair.
-        if (isGrounded && (player.transform.position.x > gameObject.transform.position.x && faceRight == true) || 
-            player.transform.position.x < gameObject.transform.position.x && faceRight == false)
+        // Turns to the player only on the ground.
+        if (isGrounded && ((player.transform.position.x > gameObject.transform.position.x && faceRight == true) || 
+            player.transform.position.x < gameObject.transform.position.x && faceRight == false))
         {
             transform.Rotate(0, 180, 0);
             faceRight = !faceRight;

@@ -5,9 +5,8 @@ public class scrMaxFrameRate : MonoBehaviour
     
     void Update()
     {
-        // Only caps higher targets. Values of 60 or below, including the default of -1, are left
-        // alone.
-        if(Application.targetFrameRate > 60)
+        // Caps higher targets and the default of -1 (no limit); values from 1 to 60 are left alone.
+        if(Application.targetFrameRate > 60 || Application.targetFrameRate < 1)
         {
             Application.targetFrameRate = 60;
         }

@@ -144,8 +144,6 @@ public class scrPlayerMovement : MonoBehaviour {
 
             isGrounded = isGroundedFunction();
             isJumping = !isGrounded;
-
-            StartCoroutine("enumDead");
         }
         else {
             // Pinning IsGrounded during dialogue keeps both animators out of the falling state.
@@ -485,6 +483,7 @@ public class scrPlayerMovement : MonoBehaviour {
         rb2d.AddForce(Vector2.up * .1f);
         scrControl.Instance.Lives--;
         isDead = true;
+        StartCoroutine("enumDead");
     }
 
     private IEnumerator enumDead() {

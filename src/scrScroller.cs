@@ -53,12 +53,11 @@ public class scrScroller : MonoBehaviour
     {
         if (sprRend != null)
         {
-            // The vertical flag puts the offset on x and the horizontal path puts it on y.
-            sprRend.material.mainTextureOffset = new Vector2(pos, 0);
+            sprRend.material.mainTextureOffset = new Vector2(0, pos);
         }
         else
         {
-            sprImage.material.mainTextureOffset = new Vector2(pos, 0);
+            sprImage.material.mainTextureOffset = new Vector2(0, pos);
         }
     }
 
@@ -66,11 +65,11 @@ public class scrScroller : MonoBehaviour
     {
         if (sprRend != null)
         {
-            sprRend.material.mainTextureOffset = new Vector2(0, pos);
+            sprRend.material.mainTextureOffset = new Vector2(pos, 0);
         }
         else
         {
-            sprImage.material.mainTextureOffset = new Vector2(0, pos);
+            sprImage.material.mainTextureOffset = new Vector2(pos, 0);
         }
     }
 }

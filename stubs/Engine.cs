@@ -123,6 +123,7 @@ namespace UnityEngine.SceneManagement {
     public struct Scene {
         public int buildIndex;
         public string name;
+        public bool isLoaded;
     }
 
     /// <summary>Loads at frame end: everything but DontDestroyOnLoad objects goes, then the scene is built.</summary>
@@ -130,6 +131,7 @@ namespace UnityEngine.SceneManagement {
         public static void LoadScene(string sceneName) => Host.pendingScene = Host.scenes.FindIndex(s => s.name == sceneName);
         public static void LoadScene(int sceneBuildIndex) => Host.pendingScene = sceneBuildIndex;
         public static Scene GetActiveScene() =>
-            new Scene { buildIndex = Host.activeScene, name = Host.activeScene >= 0 ? Host.scenes[Host.activeScene].name : null };
+            new Scene { buildIndex = Host.activeScene, name = Host.activeScene >= 0 ? Host.scenes[Host.activeScene].name : null,
+                isLoaded = Host.activeScene >= 0 && !Host.unloading };
     }
 }

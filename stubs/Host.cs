@@ -17,7 +17,7 @@ namespace UnityEngine {
         internal static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static readonly List<(string name, System.Action build)> scenes = new List<(string, System.Action)>();
-        internal static bool building;
+        internal static bool building, unloading;
         internal static double time, unscaledTime;
         internal static int activeScene = -1, pendingScene = -1;
         static readonly HashSet<string> heldBefore = new HashSet<string>();
@@ -252,8 +252,10 @@ namespace UnityEngine {
             int index = pendingScene;
             pendingScene = -1;
             List<GameObject> victims;
+            unloading = true;
             while ((victims = objects.Where(o => o.transform.parent == null && !o.ddol && !o.asset).ToList()).Count > 0)
                 foreach (var o in victims) DestroyNow(o);
+            unloading = false;
             activeScene = index;
             building = true;
             try {

@@ -50,6 +50,8 @@ namespace UnityEngine {
         public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         internal bool IsAsset => transform.Root.gameObject.asset;
+        /// <summary>Every object counts as in the active scene, which isn't loaded while it is torn down.</summary>
+        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
         public T AddComponent<T>() where T : Component, new() {
             var c = new T();

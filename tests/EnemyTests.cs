@@ -59,6 +59,8 @@ public class EnemyTests : GameTest {
         scrControl.Instance.ActivedEnemies(true);
         Run(1);
         Assert.True(s.isShooting);
+        // Stops the slide left from the frame it walked before choosing, so it stays under the player.
+        rb.velocity = Vector2.zero;
         Teleport(s.transform.position.x, 4);
         Run(1);
         Assert.Equal(25f, rb.velocity.y);
@@ -177,8 +179,10 @@ public class EnemyTests : GameTest {
         Assert.Equal(80f, Player.health);
         Teleport(s.transform.position.x - 1, 1);
         Run(1);
+        // At half speed every other frame has no physics step; the hitbox waits for one.
+        Time.timeScale = .5f;
         s.SendMessage("createhitbox");
-        Run(1);
+        Run(2);
         Assert.Equal(60f, Player.health);
         Assert.Null(Find("EnemyHitbox(Clone)"));
     }

@@ -82,8 +82,9 @@ public class StageTests : GameTest {
         Assert.Equal((-30f, 100f, 2, 0, .3f), (p.health, p.Power, C.Lives, p.Weapon, Time.timeScale));
         Run(83);
         Assert.True(Anim("BlackTransitor").GetBool("goBlack") && C.Music.volume < 1 && !p.isDead2);
+        Anim("BlackTransitor").ResetTrigger("goBlack");
         Run(1);
-        Assert.True(p.isDead2);
+        Assert.True(p.isDead2 && !Anim("BlackTransitor").GetBool("goBlack"));
         Run(166);
         Assert.Same(p, Player);
         Run(1);
@@ -264,10 +265,13 @@ public class StageTests : GameTest {
         Level();
         var sky = Find("Sky");
         var offset = sky.GetComponent<SpriteRenderer>().material;
-        Assert.Equal(.001f, offset.mainTextureOffset.y, 5);
+        Assert.Equal(.001f, offset.mainTextureOffset.x, 5);
         Set(sky.GetComponent<scrScroller>(), "pos", .9995f);
         Host.Frame();
-        Assert.Equal(.0005f, offset.mainTextureOffset.y, 4);
+        Assert.Equal(.0005f, offset.mainTextureOffset.x, 4);
+        sky.GetComponent<scrScroller>().vertical = true;
+        Host.Frame();
+        Assert.Equal((0f, .0015f), (offset.mainTextureOffset.x, (float)System.Math.Round(offset.mainTextureOffset.y, 4)));
         Assert.Equal(2, Anim("Lamp").GetInteger("numAnim"));
 
         var edge = Find("Platform").GetComponent<EdgeCollider2D>();
@@ -289,7 +293,7 @@ public class StageTests : GameTest {
         Run(1);
         Assert.True(spark == null);
 
-        Assert.Equal(-1, Application.targetFrameRate);
+        Assert.Equal(60, Application.targetFrameRate);
         Application.targetFrameRate = 120;
         Host.Frame();
         Assert.Equal(60, Application.targetFrameRate);
