@@ -112,11 +112,11 @@ public class scrControl : MonoBehaviour {
         }
     }
 
-    public void ActivedEnemies(bool bol) {
+    public void ActivedEnemies(bool active) {
         GameObject genemies = GameObject.FindGameObjectWithTag("Enemies");
         if (genemies != null) {
             scrEnemy enemies = genemies.GetComponent<scrEnemy>();
-            scrEnemy.isActive = bol;
+            scrEnemy.isActive = active;
         }
     }
 

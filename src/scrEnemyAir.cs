@@ -158,7 +158,7 @@ public class scrEnemyAir : scrEnemy
         if (!isDead)
         {
             // The explosion is delayed 0.2 s from the first Die call.
-            Invoke("createXplotioin", 0.2f);
+            Invoke("createExplosion", 0.2f);
 
             //destruye el collider
             Destroy(Colider);
@@ -186,7 +186,7 @@ public class scrEnemyAir : scrEnemy
         
     }
 
-    void createXplotioin()
+    void createExplosion()
     {
         Instantiate(PSSmoke, new Vector3(transform.position.x, transform.position.y, -1), transform.rotation);
     }

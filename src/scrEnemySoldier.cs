@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class scrEnemySoldier : scrEnemy
 {
-    private bool faceRight = false, isWalking, canWalk = true;
+    private bool faceLeft = false, isWalking, canWalk = true;
     private int intRight;
     public bool isAttacking, isShooting, isShooting2;
     private bool BeingThrowed, isGrounded;
@@ -73,9 +73,8 @@ public class scrEnemySoldier : scrEnemy
             {
                 if (!isDead)
                 {
-                    // The sign is opposite to scrEnemyAir's intRight: faceRight true here means
-                    // moving left.
-                    intRight = faceRight ? -1 : 1;
+                    // -1 while facing left, 1 while facing right.
+                    intRight = faceLeft ? -1 : 1;
 
                     if (!BeingThrowed)
                     {
@@ -159,11 +158,11 @@ public class scrEnemySoldier : scrEnemy
     void Flip()
     {
         // Turns to the player only on the ground.
-        if (isGrounded && ((player.transform.position.x > gameObject.transform.position.x && faceRight == true) || 
-            player.transform.position.x < gameObject.transform.position.x && faceRight == false))
+        if (isGrounded && ((player.transform.position.x > gameObject.transform.position.x && faceLeft == true) || 
+            player.transform.position.x < gameObject.transform.position.x && faceLeft == false))
         {
             transform.Rotate(0, 180, 0);
-            faceRight = !faceRight;
+            faceLeft = !faceLeft;
         }
 
 
@@ -412,8 +411,8 @@ public class scrEnemySoldier : scrEnemy
         rb2d.velocity += Vector2.right * -intRight * 10;
 
         // Removes the throw trigger so a dead soldier cannot be picked up.
-        GameObject ArmaKnifeCol = gameObject.transform.Find("TrigertoThrow").gameObject;
-        Destroy(ArmaKnifeCol);
+        GameObject throwTrigger = gameObject.transform.Find("TrigertoThrow").gameObject;
+        Destroy(throwTrigger);
 
     }
 
