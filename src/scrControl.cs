@@ -115,7 +115,6 @@ public class scrControl : MonoBehaviour {
     public void ActivedEnemies(bool active) {
         GameObject genemies = GameObject.FindGameObjectWithTag("Enemies");
         if (genemies != null) {
-            scrEnemy enemies = genemies.GetComponent<scrEnemy>();
             scrEnemy.isActive = active;
         }
     }
